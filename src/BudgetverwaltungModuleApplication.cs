@@ -13,7 +13,8 @@ using Rendazo.MeinGeld.Services.Commands;
 using Rendazo.MeinGeld.Services.PocoEntities;
 using Rendazo.UI.Controls;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Rendazo.MeinGeld.Modules.Budgetverwaltung
 {

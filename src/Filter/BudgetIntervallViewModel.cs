@@ -98,7 +98,8 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Filter
       {
          ItemsSource = new List<BudgetIntervallItem>();
          // The order follows the numeric enum values as Enum.GetValues returns them.
-         foreach (BudgetIntervall intervall in Enum.GetValues(typeof(BudgetIntervall)))
+         // An aliased value (see BudgetIntervall) is listed once.
+         foreach (BudgetIntervall intervall in Enum.GetValues(typeof(BudgetIntervall)).Cast<BudgetIntervall>().Distinct())
          {
             switch (intervall)
             {

@@ -19,7 +19,7 @@ using Rendazo.MeinGeld.Services.Interfaces;
 using Rendazo.MeinGeld.Services.PocoEntities;
 using Rendazo.UI.Controls;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Rendazo.UI.Controls.Classes;
 using Rendazo.Utils.Classes;
 using Rendazo.Utils.Classes.BaseClasses;

@@ -13,7 +13,7 @@ using Rendazo.MeinGeld.Services.FilterService.FilterBar;
 using Rendazo.MeinGeld.Services.Interfaces;
 using Rendazo.MeinGeld.Services.PocoEntities;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
 {
