@@ -1,0 +1,19 @@
+// Stand-in for the program's services library (outside code, not in this repository): what a module hands to
+// RegisterAnsichtMenuCommand, the menu entries it puts into the view menu.
+using System.Collections.Generic;
+using Rendazo.UI.Controls;
+
+namespace Rendazo.MeinGeld.Services.Commands
+{
+    public class RegisterAnsichtMenuCommandParameter
+    {
+        public RegisterAnsichtMenuCommandParameter(object owner)
+        {
+            Owner = owner;
+        }
+
+        public object Owner { get; }
+
+        public List<RendazoMenuItem> RendazoMenuItems { get; set; }
+    }
+}
