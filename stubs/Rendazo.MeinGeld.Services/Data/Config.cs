@@ -33,7 +33,8 @@ namespace Rendazo.MeinGeld.Services.Configurations
 
         public static string GetStringProperty(string module, string key, string defaultValue)
         {
-            return Convert.ToString(GetProperty(module, key, defaultValue), CultureInfo.InvariantCulture);
+            var value = GetProperty(module, key, defaultValue);
+            return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         public static void SetProperty(Scope scope, string module, string key, object value)
