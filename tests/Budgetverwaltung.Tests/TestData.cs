@@ -29,7 +29,7 @@ namespace Budgetverwaltung.Tests
         public TestData()
         {
             DataProviderContainer.DefaultUnitOfWork = Db;
-            DataProviderContainer.Register<IWaehrungsCache>(new WaehrungsCache(new Waehrung { Kuerzel = "EUR" }));
+            DataProviderContainer.Register<IWaehrungsCache>(new WaehrungsCache());
             DataProviderContainer.Register<IBusyStateProvider>(new BusyStateProvider());
         }
 

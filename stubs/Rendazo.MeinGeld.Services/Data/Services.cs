@@ -1,5 +1,7 @@
 // Stand-in for the program's services library (outside code, not in this repository): the licence check, which
-// refuses every feature here, and the currency cache that holds the home currency.
+// refuses every feature here, and the currency cache that finds the home currency.
+using System.Linq;
+using Rendazo.MeinGeld.DatabaseAccess.UnitOfWorkInterfaces;
 using Rendazo.MeinGeld.Services.PocoEntities;
 
 namespace Rendazo.MeinGeld.Services.LicenseAccess
@@ -37,13 +39,9 @@ namespace Rendazo.MeinGeld.Services.Interfaces
         Waehrung Hauswaehrung { get; }
     }
 
+    /// <summary>The home currency is the first currency stored in the default unit of work.</summary>
     public class WaehrungsCache : IWaehrungsCache
     {
-        public WaehrungsCache(Waehrung hauswaehrung)
-        {
-            Hauswaehrung = hauswaehrung;
-        }
-
-        public Waehrung Hauswaehrung { get; }
+        public Waehrung Hauswaehrung => DataProviderContainer.DefaultUnitOfWork?.GetRepository<Waehrung>().FirstOrDefault();
     }
 }
