@@ -95,8 +95,8 @@ namespace BudgetHost
         }
 
         /// <summary>
-        /// A few categories (one with a subcategory), the periods (12 = all, the default), four months of bookings and
-        /// one monthly expense budget on the food category and its subcategory.
+        /// The periods (12 = all, the default), a few categories (one with a subcategory), the home currency, four
+        /// months of bookings and one monthly expense budget on the food category and its subcategory.
         /// </summary>
         private static void Seed(IUnitOfWork db)
         {
@@ -120,9 +120,8 @@ namespace BudgetHost
             var einkommen = NeueKategorie(db, "Einkommen", null);
             var lebensmittel = NeueKategorie(db, "Lebensmittel", null);
             var wohnen = NeueKategorie(db, "Wohnen", null);
-            db.Save();
             var restaurant = NeueKategorie(db, "Restaurant", lebensmittel);
-            db.Save();
+            db.CreateObject<Waehrung>().Kuerzel = "EUR";
 
             for (int i = -3; i <= 0; i++)
             {
@@ -160,9 +159,7 @@ namespace BudgetHost
         {
             var kategorie = db.CreateObject<Kategorie>();
             kategorie.Kategoriename = name;
-            kategorie.Aktiv = true;
             kategorie.ParentKategorieID = parent?.KategorieID;
-            parent?.ChildKategorieSet.Add(kategorie);
             return kategorie;
         }
 
