@@ -319,9 +319,9 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
             }
             else if (DetailViewModels.Count > 1)
             {
-                // With several rows the user must confirm; only a result of 4 proceeds, and then
+                // With several rows the user must confirm; only a Yes proceeds, and then
                 // all rows are replaced by one fresh initial row.
-                if (ShowHBudgetInverallAenderungHint() != 4)
+                if (ShowHBudgetInverallAenderungHint() != DialogResult.Yes)
                 {
                     return false;
                 }

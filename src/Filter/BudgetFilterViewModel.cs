@@ -47,7 +47,7 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Filter
          }
       }
 
-      public FilterTypes FilterType => FilterTypes.TextField;
+      public FilterTypes FilterType => FilterTypes.BudgetFilter;
 
       public IEnumerable<object> Items => ItemsSource.Values;
 

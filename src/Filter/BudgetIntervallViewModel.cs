@@ -44,7 +44,7 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Filter
          }
       }
 
-      public FilterTypes FilterType => FilterTypes.Buttons;
+      public FilterTypes FilterType => FilterTypes.BudgetIntervall;
 
       public IEnumerable<object> Items => ItemsSource;
 
