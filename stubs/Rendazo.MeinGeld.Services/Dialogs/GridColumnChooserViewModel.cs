@@ -11,8 +11,8 @@ namespace Rendazo.MeinGeld.Services.Dialogs.GridColumnChooserDialog
 {
     public class GridColumnChooserViewModel : DialogBaseViewModel
     {
-        /// <summary>Only the visibility is chosen here; sortable is not offered by this dialog.</summary>
-        public GridColumnChooserViewModel(IEnumerable<GridSettingItemV2> columns, bool sortable)
+        /// <summary>The module passes false for the option; this dialog offers the visibility only.</summary>
+        public GridColumnChooserViewModel(IEnumerable<GridSettingItemV2> columns, bool option)
         {
             Columns = columns.OrderBy(c => c.Index).Select(c => new GridColumnChoice(c)).ToList();
         }
