@@ -114,6 +114,7 @@ namespace DevExpress.Xpf.Grid
             _dataGrid.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ItemsSource") { Source = this });
             _dataGrid.CurrentCellChanged += OnCurrentCellChanged;
             _dataGrid.SelectionChanged += OnGridSelectionChanged;
+            _dataGrid.BeginningEdit += OnBeginningEdit;
             _dataGrid.PreparingCellForEdit += (s, e) => SetEditing(true);
             _dataGrid.CellEditEnding += (s, e) => SetEditing(false);
             RebuildColumns();
@@ -157,7 +158,7 @@ namespace DevExpress.Xpf.Grid
             foreach (var column in Columns)
             {
                 column.Inner = column.UnboundType == UnboundColumnType.Bound
-                    ? new DataGridTextColumn { Binding = new Binding(column.FieldName) { Mode = BindingMode.TwoWay } }
+                    ? new DataGridTextColumn { Binding = new Binding(column.FieldName) }
                     : (DataGridColumn)new UnboundColumn(this, column);
                 column.ApplyToInner();
                 _dataGrid.Columns.Add(column.Inner);
@@ -239,6 +240,13 @@ namespace DevExpress.Xpf.Grid
             {
                 newView.Grid = this;
             }
+        }
+
+        /// <summary>A bound cell is edited two-way; only a field with a public setter can be edited.</summary>
+        private void OnBeginningEdit(object sender, DataGridBeginningEditEventArgs e)
+        {
+            var column = Columns.FirstOrDefault(c => c.Inner == e.Column);
+            e.Cancel = column == null || e.Row.Item?.GetType().GetProperty(column.FieldName ?? string.Empty)?.GetSetMethod() == null;
         }
 
         private void SetEditing(bool isEditing)
