@@ -147,14 +147,7 @@ namespace Rendazo.MeinGeld.Services.BudgetHelper
             var ids = new HashSet<int>();
             foreach (var zuordnung in budget.BudgetZuordnungSet.Where(z => z.KategorieID.HasValue))
             {
-                var level = new List<int> { zuordnung.KategorieID.Value };
-                while (level.Any())
-                {
-                    level = level.Where(ids.Add).ToList();
-                    level = zuordnung.MitUnterkategorien == true
-                        ? kategorien.Where(k => k.ParentKategorieID.HasValue && level.Contains(k.ParentKategorieID.Value)).Select(k => k.KategorieID).ToList()
-                        : new List<int>();
-                }
+                AddKategorie(zuordnung.KategorieID.Value, zuordnung.MitUnterkategorien == true, kategorien, ids);
             }
 
             var verrechnen = budget.EinAusVerrechnen == true;
@@ -191,6 +184,17 @@ namespace Rendazo.MeinGeld.Services.BudgetHelper
             }
 
             return list.Any();
+        }
+
+        private static void AddKategorie(int id, bool mitUnterkategorien, List<Kategorie> kategorien, HashSet<int> ids)
+        {
+            ids.Add(id);
+            if (!mitUnterkategorien)
+                return;
+            foreach (var child in kategorien.Where(k => k.ParentKategorieID == id))
+            {
+                AddKategorie(child.KategorieID, true, kategorien, ids);
+            }
         }
 
         private static List<BudgetDetail> LimitRows(Budget budget)
