@@ -1,7 +1,5 @@
-// Stand-in for the DevExpress grid library (outside code, not in this repository): the enums and the column width
+// Stand-in for the grid library (outside code, not in this repository): the enums and the column width
 // type the module uses, free of WPF types so that the tests can load them.
-using System;
-
 namespace DevExpress.Data
 {
     public enum UnboundColumnType
@@ -51,7 +49,7 @@ namespace DevExpress.Xpf.Grid
         Left
     }
 
-    public struct GridColumnWidth : IEquatable<GridColumnWidth>
+    public struct GridColumnWidth
     {
         public GridColumnWidth(double value, GridColumnUnitType unitType)
         {
@@ -65,13 +63,11 @@ namespace DevExpress.Xpf.Grid
 
         public static implicit operator GridColumnWidth(double pixels) => new GridColumnWidth(pixels, GridColumnUnitType.Pixel);
 
-        public static bool operator ==(GridColumnWidth left, GridColumnWidth right) => left.Equals(right);
+        public static bool operator ==(GridColumnWidth left, GridColumnWidth right) => left.Value.Equals(right.Value) && left.UnitType == right.UnitType;
 
-        public static bool operator !=(GridColumnWidth left, GridColumnWidth right) => !left.Equals(right);
+        public static bool operator !=(GridColumnWidth left, GridColumnWidth right) => !(left == right);
 
-        public bool Equals(GridColumnWidth other) => Value.Equals(other.Value) && UnitType == other.UnitType;
-
-        public override bool Equals(object obj) => obj is GridColumnWidth other && Equals(other);
+        public override bool Equals(object obj) => obj is GridColumnWidth other && this == other;
 
         public override int GetHashCode() => Value.GetHashCode() ^ (int)UnitType;
     }

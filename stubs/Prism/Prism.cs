@@ -1,4 +1,4 @@
-// Stand-in for the Prism library (outside code, not in this repository): the module interface, the two command types,
+// Stand-in for the module framework library (outside code, not in this repository): the module interface, the two command types,
 // the event aggregator handed in by the host, AddRange and IActiveAware, written from the module's calls.
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace Microsoft.Practices.Prism.Commands
 
         public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            _execute = execute;
             _canExecute = canExecute;
         }
 
@@ -48,20 +48,16 @@ namespace Microsoft.Practices.Prism.Commands
     {
         private readonly List<ICommand> _commands = new List<ICommand>();
 
-        public event EventHandler CanExecuteChanged;
+        // Nothing binds to these program-wide commands, so no one listens for a change of their state.
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
-        public void RegisterCommand(ICommand command)
-        {
-            _commands.Add(command);
-            command.CanExecuteChanged += (s, e) => CanExecuteChanged?.Invoke(this, e);
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-        }
+        public void RegisterCommand(ICommand command) => _commands.Add(command);
 
         public bool CanExecute(object parameter) => _commands.Exists(c => c.CanExecute(parameter));
 
         public void Execute(object parameter)
         {
-            foreach (var command in _commands.ToArray())
+            foreach (var command in _commands)
             {
                 if (command.CanExecute(parameter))
                     command.Execute(parameter);
@@ -92,11 +88,10 @@ namespace Microsoft.Practices.Prism
 
     public static class CollectionExtensions
     {
-        public static ICollection<T> AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
         {
             foreach (var item in items)
                 collection.Add(item);
-            return collection;
         }
     }
 }

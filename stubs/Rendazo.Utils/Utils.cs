@@ -157,16 +157,10 @@ namespace Rendazo.Utils.Interfaces
     /// <summary>Counts the pushes that are not yet popped; the program is busy while any are open.</summary>
     public class BusyStateProvider : IBusyStateProvider
     {
-        public int Count { get; private set; }
+        private int _count;
 
-        public bool IsBusy => Count > 0;
+        public void Push(BusyState state) => _count++;
 
-        public void Push(BusyState state) => Count++;
-
-        public void Pop(BusyState state, string caller)
-        {
-            if (Count > 0)
-                Count--;
-        }
+        public void Pop(BusyState state, string caller) => _count = Math.Max(0, _count - 1);
     }
 }

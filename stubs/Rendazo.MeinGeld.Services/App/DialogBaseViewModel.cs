@@ -37,12 +37,6 @@ namespace Rendazo.MeinGeld.Services.Base.BaseViewModel
 
         public void Dispose()
         {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
         }
     }
 }

@@ -12,12 +12,10 @@ namespace Rendazo.MeinGeld.Services.Buchungsgrid.ViewModel
 {
     public class BuchungsgridViewModel<T> : NotifyPropertyChanged, IDisposable where T : class
     {
+        /// <summary>The name keys the stored layout, which is fixed here (see SaveSettings).</summary>
         public BuchungsgridViewModel(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
 
         public BuchungsgridViewModelConfig Config { get; private set; }
 

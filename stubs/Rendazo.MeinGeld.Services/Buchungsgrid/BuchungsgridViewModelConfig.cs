@@ -8,7 +8,6 @@ namespace Rendazo.MeinGeld.Services.Buchungsgrid.Configuration
     [Flags]
     public enum GridFunction
     {
-        None = 0,
         Sort = 1,
         RowHeightChange = 2,
         ColumnConfiguration = 4,
@@ -29,7 +28,7 @@ namespace Rendazo.MeinGeld.Services.Buchungsgrid.Configuration
 
     public class GridPartConfig
     {
-        public bool IsEnable { get; set; } = true;
+        public bool IsEnable { get; set; }
     }
 
     public class FooterConfig : GridPartConfig
@@ -39,12 +38,12 @@ namespace Rendazo.MeinGeld.Services.Buchungsgrid.Configuration
 
     public class MainGridConfig
     {
-        public bool IsModule { get; set; } = true;
+        public bool IsModule { get; set; }
         public bool ShowContextMenu { get; set; }
         public GridFunction GridFunctions { get; set; }
-        public int DefaultRowHeight { get; set; } = 1;
+        public int DefaultRowHeight { get; set; }
         public bool OrderColumnByDefaultColumns { get; set; }
-        public List<GridColumn> DefaultColumns { get; set; } = new List<GridColumn>();
+        public List<GridColumn> DefaultColumns { get; set; }
     }
 
     public class BuchungsgridViewModelConfig

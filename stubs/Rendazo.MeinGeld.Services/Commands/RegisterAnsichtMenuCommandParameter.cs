@@ -7,12 +7,10 @@ namespace Rendazo.MeinGeld.Services.Commands
 {
     public class RegisterAnsichtMenuCommandParameter
     {
+        /// <summary>The host here does not need the owner of the entries.</summary>
         public RegisterAnsichtMenuCommandParameter(object owner)
         {
-            Owner = owner;
         }
-
-        public object Owner { get; }
 
         public List<RendazoMenuItem> RendazoMenuItems { get; set; }
     }

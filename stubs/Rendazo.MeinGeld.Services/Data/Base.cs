@@ -41,7 +41,7 @@ namespace Rendazo.MeinGeld.Services.Base.Enums
     public enum BudgetDetailTyp
     {
         Limit = 1,
-        [Description("Maximalbudget")] MaxBudget = 2,
+        MaxBudget = 2,
         Prognose = 3
     }
 

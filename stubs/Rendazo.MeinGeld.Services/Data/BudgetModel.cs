@@ -105,32 +105,18 @@ namespace Rendazo.MeinGeld.Services.BudgetHelper
         public decimal CalcBudgetiert(Budget budget, bool anteilig, DateTime bis, DateTime von)
         {
             var limits = LimitRows(budget);
-            var days = new Dictionary<Tuple<BudgetDetail, DateTime>, int>();
+            var result = 0m;
             for (var tag = von.Date; tag <= bis.Date; tag = tag.AddDays(1))
             {
                 var row = limits.LastOrDefault(d => d.StartDatum.Value.Date <= tag);
                 if (row == null)
                     continue;
                 var start = BudgetIntervallHelper.GetFirstOfIntervall(tag, budget.IntervallEnum, row.StartDatum);
-                if (!anteilig && start != tag)
-                    continue;
-                var key = Tuple.Create(row, start);
-                days[key] = days.TryGetValue(key, out var count) ? count + 1 : 1;
-            }
-
-            var result = 0m;
-            foreach (var entry in days)
-            {
-                var betrag = entry.Key.Item1.Betrag.GetValueOrDefault();
+                var end = BudgetIntervallHelper.GetEndOfIntervall(tag, budget.IntervallEnum, row.StartDatum);
                 if (anteilig)
-                {
-                    var end = BudgetIntervallHelper.GetEndOfIntervall(entry.Key.Item2, budget.IntervallEnum, entry.Key.Item1.StartDatum);
-                    result += betrag * entry.Value / ((end - entry.Key.Item2).Days + 1);
-                }
-                else
-                {
-                    result += betrag;
-                }
+                    result += row.Betrag.GetValueOrDefault() / ((end - start).Days + 1);
+                else if (start == tag)
+                    result += row.Betrag.GetValueOrDefault();
             }
 
             return Math.Round(result, 2);
@@ -155,7 +141,7 @@ namespace Rendazo.MeinGeld.Services.BudgetHelper
                                                && (_einmalbetraege || !b.Einmalig)
                                                && (verrechnen || budget.TypEnum != BudgetTyp.Einnahme || b.Betrag > 0)
                                                && (verrechnen || budget.TypEnum != BudgetTyp.Ausgabe || b.Betrag < 0)).ToList();
-            selected?.AddRange(counted);
+            selected.AddRange(counted);
             return counted.Sum(b => b.Betrag);
         }
 

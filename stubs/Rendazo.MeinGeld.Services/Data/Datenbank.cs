@@ -74,7 +74,7 @@ namespace Rendazo.MeinGeld.Services.PocoEntities.Datenbank
 
         public bool Changed()
         {
-            return _entities.Values.SelectMany(l => l).Any(Changed) || _snapshots.Keys.Any(e => !Entities(e.GetType()).Contains(e));
+            return _entities.Values.SelectMany(l => l).Concat(_snapshots.Keys).Any(Changed);
         }
 
         /// <summary>True for an entity added, deleted or modified since the last Save.</summary>

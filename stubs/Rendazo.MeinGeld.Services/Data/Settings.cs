@@ -100,7 +100,7 @@ namespace Rendazo.MeinGeld.Services.BaseClasses
             foreach (var parts in layout.Split(';').Select(c => c.Split(',')))
             {
                 var column = Columns.FirstOrDefault(c => c.PropertyName == parts[0]);
-                if (column == null || parts.Length < 5)
+                if (column == null)
                     continue;
                 column.Visible = bool.Parse(parts[1]);
                 column.Index = int.Parse(parts[2], CultureInfo.InvariantCulture);

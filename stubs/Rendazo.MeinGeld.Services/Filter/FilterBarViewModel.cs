@@ -4,7 +4,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Rendazo.MeinGeld.Services.Interfaces;
-using Rendazo.Utils.Classes.BaseClasses;
 
 namespace Rendazo.MeinGeld.Services.FilterService.FilterBar
 {
@@ -28,25 +27,15 @@ namespace Rendazo.MeinGeld.Services.FilterService.FilterBar
         public int FreierZeitraumId { get; set; }
     }
 
-    public class FilterBarViewModel : NotifyPropertyChanged
+    public class FilterBarViewModel
     {
-        private bool _isActive;
         private bool _silent;
 
         public event EventHandler<FilterBarItemChangedEventArgs> FilterBarItemChanged;
 
         public ObservableCollection<IFilterBarItem> Items { get; } = new ObservableCollection<IFilterBarItem>();
 
-        public bool IsActive
-        {
-            get => _isActive;
-            set
-            {
-                if (value == _isActive) return;
-                _isActive = value;
-                OnPropertyChanged();
-            }
-        }
+        public bool IsActive { get; set; }
 
         public void AddCustomFilterBarItem(IFilterBarItem item)
         {

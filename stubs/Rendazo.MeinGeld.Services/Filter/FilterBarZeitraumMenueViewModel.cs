@@ -13,9 +13,6 @@ namespace Rendazo.MeinGeld.Services.FilterService.FilterBar
     {
         private List<Zeitraum> _zeitraeume = new List<Zeitraum>();
         private object _selectedItem;
-        private bool _isActive;
-        private string _displayText;
-        private bool _isPopupOpen;
 
         public FilterTypes FilterType => FilterTypes.Buchungszeitraum;
 
@@ -35,38 +32,12 @@ namespace Rendazo.MeinGeld.Services.FilterService.FilterBar
             }
         }
 
-        public bool IsActive
-        {
-            get => _isActive;
-            set
-            {
-                if (value == _isActive) return;
-                _isActive = value;
-                OnPropertyChanged();
-            }
-        }
+        // The bar shows this item as a choice of its Items: nothing binds these three.
+        public bool IsActive { get; set; }
 
-        public string DisplayText
-        {
-            get => _displayText;
-            set
-            {
-                if (value == _displayText) return;
-                _displayText = value;
-                OnPropertyChanged();
-            }
-        }
+        public string DisplayText { get; set; }
 
-        public bool IsPopupOpen
-        {
-            get => _isPopupOpen;
-            set
-            {
-                if (value == _isPopupOpen) return;
-                _isPopupOpen = value;
-                OnPropertyChanged();
-            }
-        }
+        public bool IsPopupOpen { get; set; }
 
         /// <summary>Loads the Zeitraum rows; the parameter is not needed here.</summary>
         public void Init(object parameter)

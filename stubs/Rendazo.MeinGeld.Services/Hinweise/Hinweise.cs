@@ -35,7 +35,7 @@ namespace Rendazo.MeinGeld.Services.Hinweise
         {
             if (Anzeige == null)
                 return DialogResult.No;
-            return Anzeige(args != null && args.Length > 0 ? string.Format(hinweis, args) : hinweis);
+            return Anzeige(string.Format(hinweis, args));
         }
     }
 }
