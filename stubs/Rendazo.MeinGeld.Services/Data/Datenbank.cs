@@ -121,24 +121,14 @@ namespace Rendazo.MeinGeld.Services.PocoEntities.Datenbank
             return list;
         }
 
-        /// <summary>Fills the navigation properties from the keys, as the database does on saving.</summary>
+        /// <summary>Fills each category's subcategories from ParentKategorieID, as the database does on saving.</summary>
         private void FixRelations()
         {
             var kategorien = Entities(typeof(Kategorie)).Cast<Kategorie>().ToList();
             foreach (var kategorie in kategorien)
             {
-                var children = kategorien.Where(k => k.ParentKategorieID == kategorie.KategorieID).ToList();
-                if (!children.SequenceEqual(kategorie.ChildKategorieSet))
-                {
-                    kategorie.ChildKategorieSet.Clear();
-                    children.ForEach(kategorie.ChildKategorieSet.Add);
-                }
-            }
-
-            foreach (BudgetZuordnung zuordnung in Entities(typeof(BudgetZuordnung)))
-            {
-                if (zuordnung.Kategorie == null)
-                    zuordnung.Kategorie = kategorien.FirstOrDefault(k => k.KategorieID == zuordnung.KategorieID);
+                kategorie.ChildKategorieSet.Clear();
+                kategorien.Where(k => k.ParentKategorieID == kategorie.KategorieID).ToList().ForEach(kategorie.ChildKategorieSet.Add);
             }
         }
 
