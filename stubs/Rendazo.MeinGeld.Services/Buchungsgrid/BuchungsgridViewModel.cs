@@ -12,7 +12,7 @@ namespace Rendazo.MeinGeld.Services.Buchungsgrid.ViewModel
 {
     public class BuchungsgridViewModel<T> : NotifyPropertyChanged, IDisposable where T : class
     {
-        /// <summary>The name keys the stored layout, which is fixed here (see SaveSettings).</summary>
+        /// <summary>The name is not needed here: the layout is fixed by the configuration (see SaveSettings).</summary>
         public BuchungsgridViewModel(string name)
         {
         }
