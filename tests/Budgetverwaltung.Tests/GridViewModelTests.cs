@@ -4,7 +4,9 @@ using System.Linq;
 using Rendazo.MeinGeld.Modules.Budgetverwaltung;
 using Rendazo.MeinGeld.Modules.Budgetverwaltung.Classes;
 using Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel;
+using Microsoft.Practices.Prism.Commands;
 using Rendazo.MeinGeld.Services.Base.Enums;
+using Rendazo.MeinGeld.Services.Commands;
 using Rendazo.MeinGeld.Services.PocoEntities;
 using Xunit;
 using static Budgetverwaltung.Tests.TestData;
@@ -19,6 +21,14 @@ namespace Budgetverwaltung.Tests
         private readonly TestData _data = new TestData();
         private readonly List<Buchung> _essen = new List<Buchung>();
         private readonly List<Buchung> _miete = new List<Buchung>();
+        // The program-wide commands are static and keep their handlers: one recording handler for the whole run.
+        private static readonly List<object> Geoeffnet = new List<object>();
+
+        static GridViewModelTests()
+        {
+            TransactionCommands.ActivateBuchungsverwaltungByBuchung.RegisterCommand(new DelegateCommand<object>(Geoeffnet.Add));
+            PaymentTransactionCommands.OpenOnlinecenterByAusgangskorbCommand.RegisterCommand(new DelegateCommand<object>(Geoeffnet.Add));
+        }
 
         public GridViewModelTests()
         {
@@ -144,6 +154,28 @@ namespace Budgetverwaltung.Tests
 
             grid.ColumnFocused(new BudgetGridFocusedData { Row = Row(grid, "Miete") });
             Assert.Empty(items());
+        }
+
+        [Fact]
+        public void EditingABookingBelowTheTableOpensItThroughTheProgramsCommands()
+        {
+            var grid = Grid();
+            grid.ColumnFocused(new BudgetGridFocusedData { Row = Row(grid, "Essen"), Column = grid.ColumnCollection[1] });
+            var drillDown = grid.DrillDownGrid.MainGridViewModel;
+            Geoeffnet.Clear();
+
+            drillDown.SelectedItems.Add(_essen[1]);
+            drillDown.EditCommand.Execute(null);
+            Assert.Equal(new object[] { _essen[1] }, Geoeffnet);
+
+            // A payment order (type 1) opens through its entry in the outgoing basket.
+            _essen[0].Buchungstyp = 1;
+            var korb = _data.Db.CreateObject<Ausgangskorb>();
+            korb.BuchungID = _essen[0].BuchungID;
+            drillDown.SelectedItems.Clear();
+            drillDown.SelectedItems.Add(_essen[0]);
+            drillDown.EditCommand.Execute(null);
+            Assert.Same(korb, Geoeffnet[1]);
         }
 
         [Fact]
