@@ -35,7 +35,16 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Model
         {
             Budget budget = GetNewBudget();
 
-            return HandleInternal(budget, bezeichnung, beschreibung, categoryViewModel, intervallViewModel, settingsViewModel);
+            bool result = HandleInternal(budget, bezeichnung, beschreibung, categoryViewModel, intervallViewModel, settingsViewModel);
+
+            // The unit of work keeps what CreateObject made, so a rejected budget is dropped again;
+            // otherwise the next Save would store it without name, interval or categories.
+            if (!result && DataProviderContainer.DefaultUnitOfWork != null)
+            {
+                DataProviderContainer.DefaultUnitOfWork.Delete(budget);
+            }
+
+            return result;
         }
 
         /// <summary>
