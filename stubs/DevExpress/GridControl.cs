@@ -117,6 +117,8 @@ namespace DevExpress.Xpf.Grid
             _dataGrid.BeginningEdit += OnBeginningEdit;
             _dataGrid.PreparingCellForEdit += (s, e) => SetEditing(true);
             _dataGrid.CellEditEnding += (s, e) => SetEditing(false);
+            // Its cell bindings reach the row only on a commit: leaving the grid (e.g. for an OK or save button) commits.
+            _dataGrid.IsKeyboardFocusWithinChanged += (s, e) => { if (!(bool)e.NewValue) _dataGrid.CommitEdit(DataGridEditingUnit.Row, true); };
             RebuildColumns();
             SyncSelectionToGrid();
             OnCurrentItemChanged();
