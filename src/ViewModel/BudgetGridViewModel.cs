@@ -475,7 +475,8 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
                   }
 
                   var difference = budget.GetDifferenz(columnValue.Ist, columnValue.Soll);
-                  columnValue.Verfehlt = Model.Verfehlt(budget, difference);
+                  // A column covered by a longer budget period is missed when that period is.
+                  columnValue.Verfehlt = columnValue.ValueColumn?.Verfehlt ?? Model.Verfehlt(budget, difference);
                   // A single column that is not missed drops the whole row when only missed
                   // budgets are shown. A later column does not set init back, so the row is kept
                   // only if every value column counts as missed.

@@ -106,10 +106,12 @@ namespace Budgetverwaltung.Tests
         [Fact]
         public void NurVerfehltKeepsOnlyRowsMissedInEveryColumn()
         {
+            // Miete misses its half-year: the columns that period covers count as missed too.
+            _data.Db.GetRepository<Budget>().Single(b => b.Bezeichnung == "Miete").BudgetDetailSet.Single().Betrag = -1000;
             var grid = Grid(true, BudgetFilterEnum.NurVerfehlt);
 
             Assert.True(grid.NurVerfehlte);
-            Assert.Equal(new[] { "Gehalt" }, grid.ItemsSource.Select(r => r.Budget.Bezeichnung));
+            Assert.Equal(new[] { "Gehalt", "Miete" }, grid.ItemsSource.Select(r => r.Budget.Bezeichnung));
             Assert.All(grid.ItemsSource[0].ColumnValues.Skip(1), v => Assert.True(v.Verfehlt));
         }
 
