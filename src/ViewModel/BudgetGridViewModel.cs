@@ -478,11 +478,12 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
                   // A column covered by a longer budget period is missed when that period is.
                   columnValue.Verfehlt = columnValue.ValueColumn?.Verfehlt ?? Model.Verfehlt(budget, difference);
                   // A single column that is not missed drops the whole row when only missed
-                  // budgets are shown. A later column does not set init back, so the row is kept
-                  // only if every value column counts as missed.
+                  // budgets are shown. The walk stops there, so no later column sets init back and
+                  // the row is kept only if every value column counts as missed.
                   if (NurVerfehlte && !columnValue.Verfehlt)
                   {
                      init = false;
+                     break;
                   }
                }
             }

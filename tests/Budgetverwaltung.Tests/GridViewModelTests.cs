@@ -21,6 +21,7 @@ namespace Budgetverwaltung.Tests
         private readonly TestData _data = new TestData();
         private readonly List<Buchung> _essen = new List<Buchung>();
         private readonly List<Buchung> _miete = new List<Buchung>();
+        private readonly Kategorie _lebensmittel, _restaurant;
         // The program-wide commands are static and keep their handlers: one recording handler for the whole run.
         private static readonly List<object> Geoeffnet = new List<object>();
 
@@ -32,8 +33,8 @@ namespace Budgetverwaltung.Tests
 
         public GridViewModelTests()
         {
-            var lebensmittel = _data.Kategorie("Lebensmittel");
-            var restaurant = _data.Kategorie("Restaurant", lebensmittel);
+            var lebensmittel = _lebensmittel = _data.Kategorie("Lebensmittel");
+            var restaurant = _restaurant = _data.Kategorie("Restaurant", lebensmittel);
             var miete = _data.Kategorie("Miete");
             var gehalt = _data.Kategorie("Gehalt");
             _essen.Add(_data.Buchung(lebensmittel, D(1, 10), -50));
@@ -54,7 +55,7 @@ namespace Budgetverwaltung.Tests
             var einkommen = _data.Budget("Gehalt", BudgetTyp.Einnahme, BudgetIntervall.Monat);
             _data.Zuordnung(einkommen, gehalt, false);
             _data.Limit(einkommen, D(1, 1), 1000);
-            var wohnen = _data.Budget("Miete", BudgetTyp.Ausgabe, BudgetIntervall.Halbjahr);
+            var wohnen = _data.Budget("Miete", BudgetTyp.Ausgabe, BudgetIntervall.alle24Wochen);
             _data.Zuordnung(wohnen, miete, false);
             _data.Limit(wohnen, D(1, 1), -4200);
             _data.Db.Save();
@@ -104,10 +105,37 @@ namespace Budgetverwaltung.Tests
         }
 
         [Fact]
+        public void LongerBudgetStartingAfterTheFirstBookingIsShownInAPeriodWithoutStart()
+        {
+            _data.Buchung(_lebensmittel, new DateTime(2024, 12, 28), -10);
+            var grid = new BudgetGridViewModel(_data.Db) { IsActive = true };
+            grid.FilterItemsSource(new Zeitraum { ZeitraumID = 12, Bezeichnung = "Gesamter Zeitraum" }, Filter);
+
+            Assert.Equal("12.2024", grid.ColumnCollection[1].Headername);
+            Assert.Equal(-4200m, Row(grid, "Miete").ColumnValues[2].Soll);
+        }
+
+        [Fact]
+        public void WeeklyBudgetIsWorkedOutPerMonthColumn()
+        {
+            var mittagessen = _data.Budget("Mittagessen", BudgetTyp.Ausgabe, BudgetIntervall.woechentlich);
+            _data.Zuordnung(mittagessen, _restaurant, false);
+            _data.Limit(mittagessen, D(1, 1), -35);
+
+            var row = Row(Grid(), "Mittagessen");
+
+            Assert.Equal(new[] { -155m, -140m, -155m, -150m, -155m, -150m }, Soll(row));
+            Assert.Equal(-30m, row.ColumnValues[1].Ist);
+            Assert.All(row.ColumnValues, v => Assert.Null(v.ValueColumn));
+        }
+
+        [Fact]
         public void NurVerfehltKeepsOnlyRowsMissedInEveryColumn()
         {
             // Miete misses its half-year: the columns that period covers count as missed too.
             _data.Db.GetRepository<Budget>().Single(b => b.Bezeichnung == "Miete").BudgetDetailSet.Single().Betrag = -1000;
+            // Essen and Lebensmittel miss their last month, but not January: they are dropped.
+            _data.Buchung(_lebensmittel, D(6, 25), -500);
             var grid = Grid(true, BudgetFilterEnum.NurVerfehlt);
 
             Assert.True(grid.NurVerfehlte);
@@ -119,13 +147,13 @@ namespace Budgetverwaltung.Tests
         public void NewAnzeigeIntervallLaysOutOtherColumns()
         {
             var grid = Grid();
-            grid.AnzeigeIntervall = BudgetIntervall.Quartal;
+            grid.AnzeigeIntervall = BudgetIntervall.alleHalbeJahre;
             grid.FilterItemsSource(Jahr, Filter);
 
             Assert.Equal(new[] { "Bezeichnung", "Q1 2025", "Q2 2025" }, grid.ColumnCollection.Select(c => c.Headername));
             Assert.Equal(new[] { -300m, -450m }, Soll(Row(grid, "Essen")));
             Assert.Same(Row(grid, "Miete").ColumnValues[1], Row(grid, "Miete").ColumnValues[2].ValueColumn);
-            Assert.Equal(BudgetIntervall.Quartal, new BudgetSettings().AnzeigeIntervall);
+            Assert.Equal(BudgetIntervall.alleHalbeJahre, new BudgetSettings().AnzeigeIntervall);
         }
 
         [Fact]

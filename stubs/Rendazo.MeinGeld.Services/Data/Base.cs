@@ -22,10 +22,10 @@ namespace Rendazo.MeinGeld.Services.Base.Enums
         [Description("Halbjahr")] alle24Wochen = 7,
         Unspezifiziert = 99,
         [Description("Monat")] Monat = monatlich,
-        [Description("Quartal")] Quartal = alleHalbeJahre,
-        [Description("Halbjahr")] Halbjahr = alle24Wochen,
-        [Description("Tag")] Jahr = taeglich,
-        [Description("Woche")] ZweiJahre = woechentlich,
+        [Description("Woche")] Quartal = woechentlich,
+        [Description("Quartal")] Halbjahr = alleHalbeJahre,
+        [Description("Halbjahr")] Jahr = alle24Wochen,
+        [Description("Tag")] ZweiJahre = taeglich,
         [Description("5 Wochen")] FuenfJahre = igegAllgemeinBudget,
         [Description("38 Tage")] ZehnJahre = alle6Wochen
     }

@@ -145,12 +145,12 @@ namespace Rendazo.MeinGeld.Services.BudgetHelper
             return counted.Sum(b => b.Betrag);
         }
 
-        /// <summary>Whether the budget is in force over the whole period: its first Limit row starts on or before the period's start.</summary>
+        /// <summary>Whether the budget lies inside the period: its first Limit row starts on or after the period's start; a period without a start holds every budget.</summary>
         public bool IsBudgetKomplettInZeitraum(Budget budget, Zeitraum zeitraum)
         {
-            var von = zeitraum?.CalcVon ?? DateFirstBuchung;
+            var von = zeitraum?.CalcVon;
             var first = LimitRows(budget).FirstOrDefault();
-            return first != null && first.StartDatum.Value.Date <= von.Date;
+            return von == null || first != null && first.StartDatum.Value.Date >= von.Value.Date;
         }
 
         public bool Verfehlt(Budget budget, decimal differenz)
