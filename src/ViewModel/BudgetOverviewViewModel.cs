@@ -490,8 +490,10 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
             CategoryViewModel.SetData(data, _model.Kategorien);
             BudgetToEdit = data;
 
-            // Edit mode cannot persist once more than one budget is selected.
+            // Edit mode cannot persist once more than one budget is selected. Otherwise it follows
+            // the selection: setting it again takes the budget the panels now show.
             if (EditMode && SelectedItems.Count > 1) EditMode = false;
+            else if (EditMode) EditMode = true;
         }
 
         private void RaiseCanExecutes()
