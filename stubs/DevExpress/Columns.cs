@@ -61,6 +61,9 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(CellTemplateSelectorProperty, value);
         }
 
+        /// <summary>False keeps the column's cells from being edited.</summary>
+        public DefaultBoolean AllowEditing { get; set; }
+
         /// <summary>The width the column is shown with; its set width while it has not been laid out.</summary>
         public double ActualWidth => Inner != null && Inner.ActualWidth > 0 ? Inner.ActualWidth : Width.Value;
 

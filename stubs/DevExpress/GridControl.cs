@@ -11,13 +11,14 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Markup;
 using DevExpress.Data;
+using DevExpress.Utils;
 
 namespace DevExpress.Xpf.Grid
 {
     [ContentProperty("Columns")]
     public class GridControl : Control
     {
-        public static readonly DependencyProperty ItemsSourceProperty = Register("ItemsSource", typeof(IEnumerable), null);
+        public static readonly DependencyProperty ItemsSourceProperty = Register("ItemsSource", typeof(IEnumerable), (g, e) => g.ShowItems());
         public static readonly DependencyProperty ColumnsSourceProperty = Register("ColumnsSource", typeof(IEnumerable), (g, e) => g.GenerateColumns());
         public static readonly DependencyProperty ColumnGeneratorTemplateProperty = Register("ColumnGeneratorTemplate", typeof(DataTemplate), (g, e) => g.GenerateColumns());
         public static readonly DependencyProperty ViewProperty = Register("View", typeof(TableView), (g, e) => g.OnViewChanged(e));
@@ -111,7 +112,6 @@ namespace DevExpress.Xpf.Grid
             _dataGrid.CanUserDeleteRows = false;
             _dataGrid.CanUserSortColumns = false;
             _dataGrid.CanUserReorderColumns = false;
-            _dataGrid.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ItemsSource") { Source = this });
             _dataGrid.CurrentCellChanged += OnCurrentCellChanged;
             _dataGrid.SelectionChanged += OnGridSelectionChanged;
             _dataGrid.BeginningEdit += OnBeginningEdit;
@@ -120,8 +120,25 @@ namespace DevExpress.Xpf.Grid
             // Its cell bindings reach the row only on a commit: leaving the grid (e.g. for an OK or save button) commits.
             _dataGrid.IsKeyboardFocusWithinChanged += (s, e) => { if (!(bool)e.NewValue) _dataGrid.CommitEdit(DataGridEditingUnit.Row, true); };
             RebuildColumns();
+            ShowItems();
             SyncSelectionToGrid();
             OnCurrentItemChanged();
+        }
+
+        /// <summary>Hands ItemsSource to the inner grid (a new source drops its sort), then lets a derived grid arrange the rows.</summary>
+        protected void ShowItems()
+        {
+            if (_dataGrid == null)
+            {
+                return;
+            }
+
+            _dataGrid.ItemsSource = ItemsSource;
+            OnItemsShown(_dataGrid.Items);
+        }
+
+        protected virtual void OnItemsShown(ItemCollection items)
+        {
         }
 
         /// <summary>Replaces all columns at once, with a single rebuild of the inner grid.</summary>
@@ -244,11 +261,11 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        /// <summary>A bound cell is edited two-way; only a field with a public setter can be edited.</summary>
+        /// <summary>A bound cell is edited two-way; only a field with a public setter, in a column that allows it, can be edited.</summary>
         private void OnBeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
             var column = Columns.FirstOrDefault(c => c.Inner == e.Column);
-            e.Cancel = column == null || e.Row.Item?.GetType().GetProperty(column.FieldName ?? string.Empty)?.GetSetMethod() == null;
+            e.Cancel = column == null || column.AllowEditing == DefaultBoolean.False || e.Row.Item?.GetType().GetProperty(column.FieldName ?? string.Empty)?.GetSetMethod() == null;
         }
 
         private void SetEditing(bool isEditing)

@@ -1,10 +1,13 @@
 // Stand-in for the program's UI.Controls library (outside code, not in this repository): its WPF controls, the
-// grid that lays out its columns from column settings, and the tree walk GetParent.
+// grid that lays out and sorts its columns from column settings, and the tree walk GetParent.
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using DevExpress.Data;
+using DevExpress.Utils;
 using DevExpress.Xpf.Grid;
 using Rendazo.UI.Controls.Classes;
 
@@ -22,7 +25,10 @@ namespace Rendazo.UI.Controls
     {
     }
 
-    /// <summary>The program's grid; with ColumnSettings it makes one column per (visible) setting, in order.</summary>
+    /// <summary>
+    /// The program's grid; with ColumnSettings it makes one read-only column per (visible) setting, in order, and
+    /// sorts the rows by the settings with a SortIndex of 0 or more.
+    /// </summary>
     public class RendazoDataGridExt : GridControl
     {
         public static readonly DependencyProperty ColumnSettingsProperty = DependencyProperty.Register("ColumnSettings",
@@ -35,10 +41,21 @@ namespace Rendazo.UI.Controls
             set => SetValue(ColumnSettingsProperty, value);
         }
 
+        protected override void OnItemsShown(ItemCollection items)
+        {
+            items.SortDescriptions.Clear();
+            foreach (var setting in (ColumnSettings ?? new RendazoGridColumnSettings()).Where(s => s.SortIndex >= 0).OrderBy(s => s.SortIndex))
+            {
+                items.SortDescriptions.Add(new SortDescription(setting.FieldName,
+                    setting.SortOrder == ColumnSortOrder.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
+            }
+        }
+
         private void OnColumnSettingsChanged()
         {
             ReplaceColumns((ColumnSettings ?? new RendazoGridColumnSettings()).Select(s =>
-                new GridDataColumn { FieldName = s.FieldName, Header = s.Header, Width = s.Width }));
+                new GridDataColumn { FieldName = s.FieldName, Header = s.Header, Width = s.Width, AllowEditing = DefaultBoolean.False }));
+            ShowItems();
         }
     }
 
