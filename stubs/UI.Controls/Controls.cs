@@ -41,10 +41,16 @@ namespace Rendazo.UI.Controls
             set => SetValue(ColumnSettingsProperty, value);
         }
 
+        /// <summary>Only a grid with column settings sorts; the others keep the order of their items.</summary>
         protected override void OnItemsShown(ItemCollection items)
         {
+            if (ColumnSettings == null)
+            {
+                return;
+            }
+
             items.SortDescriptions.Clear();
-            foreach (var setting in (ColumnSettings ?? new RendazoGridColumnSettings()).Where(s => s.SortIndex >= 0).OrderBy(s => s.SortIndex))
+            foreach (var setting in ColumnSettings.Where(s => s.SortIndex >= 0).OrderBy(s => s.SortIndex))
             {
                 items.SortDescriptions.Add(new SortDescription(setting.FieldName,
                     setting.SortOrder == ColumnSortOrder.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
