@@ -1,8 +1,13 @@
 // The host's part for the budget module: seeds an in-memory database, builds the container and a main window with
-// an "Ansicht" menu and the "MainRegion", loads the module and activates it; validates and closes it on exit.
+// an "Ansicht" menu and the "MainRegion", loads the module and activates it; validates and closes it on exit. It
+// runs in German, as the program does, and stands in for the bookings and online-center modules.
 using System;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Markup;
 using System.Windows.Media.Imaging;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -30,6 +35,11 @@ namespace BudgetHost
         [STAThread]
         public static void Main()
         {
+            var culture = new CultureInfo("de-DE");
+            Thread.CurrentThread.CurrentCulture = culture;
+            Thread.CurrentThread.CurrentUICulture = culture;
+            FrameworkElement.LanguageProperty.OverrideMetadata(typeof(FrameworkElement),
+                new FrameworkPropertyMetadata(XmlLanguage.GetLanguage(culture.IetfLanguageTag)));
             var app = new Application();
 
             var db = new Datenbank();
@@ -50,6 +60,13 @@ namespace BudgetHost
             container.RegisterInstance<IViewToRegionBinder>(binder);
             container.RegisterInstance<IEventAggregator>(new EventAggregator());
             container.RegisterInstance<IPopupService>("GridColumnChooserDialog", new PopupService<GridColumnChooserDialog>());
+
+            // The bookings and online-center modules are not here: show which booking they would open.
+            Action<Buchung> zeigeBuchung = b => MessageBox.Show(b == null ? "Keine Buchung"
+                : string.Format("{0:d}   {1:C}   {2}", b.Buchungsdatum, b.Betrag, b.Textzeile), "Buchung öffnen");
+            TransactionCommands.ActivateBuchungsverwaltungByBuchung.RegisterCommand(new DelegateCommand<Buchung>(zeigeBuchung));
+            PaymentTransactionCommands.OpenOnlinecenterByAusgangskorbCommand.RegisterCommand(new DelegateCommand<Ausgangskorb>(k =>
+                zeigeBuchung(db.GetRepository<Buchung>().FirstOrDefault(b => b.BuchungID == k?.BuchungID))));
 
             var ansicht = new MenuItem { Header = "Ansicht" };
             MainCommands.RegisterAnsichtMenuCommand.RegisterCommand(new DelegateCommand<RegisterAnsichtMenuCommandParameter>(p =>

@@ -61,6 +61,9 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(CellTemplateSelectorProperty, value);
         }
 
+        /// <summary>The format of a bound cell's text, as a binding's StringFormat (e.g. "d" for a date).</summary>
+        public string StringFormat { get; set; }
+
         /// <summary>False keeps the column's cells from being edited.</summary>
         public DefaultBoolean AllowEditing { get; set; }
 

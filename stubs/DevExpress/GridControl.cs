@@ -35,6 +35,7 @@ namespace DevExpress.Xpf.Grid
         private DataGrid _dataGrid;
         private bool _syncingSelection;
         private bool _replacingColumns;
+        private ColumnBase _currentColumn;
 
         public GridControl()
         {
@@ -91,7 +92,8 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(SelectedItemsProperty, value);
         }
 
-        public ColumnBase CurrentColumn { get; private set; }
+        /// <summary>The inner grid's current column; the first one while it has none.</summary>
+        public ColumnBase CurrentColumn => _currentColumn ?? Columns.FirstOrDefault();
 
         public bool IsValidRowHandle(int rowHandle)
         {
@@ -177,7 +179,7 @@ namespace DevExpress.Xpf.Grid
             foreach (var column in Columns)
             {
                 column.Inner = column.UnboundType == UnboundColumnType.Bound
-                    ? new DataGridTextColumn { Binding = new Binding(column.FieldName) }
+                    ? new DataGridTextColumn { Binding = new Binding(column.FieldName) { StringFormat = column.StringFormat } }
                     : (DataGridColumn)new UnboundColumn(this, column);
                 column.ApplyToInner();
                 _dataGrid.Columns.Add(column.Inner);
@@ -280,8 +282,8 @@ namespace DevExpress.Xpf.Grid
         private void OnCurrentCellChanged(object sender, EventArgs e)
         {
             var column = Columns.FirstOrDefault(c => c.Inner != null && c.Inner == _dataGrid.CurrentColumn);
-            var columnChanged = column != CurrentColumn;
-            CurrentColumn = column;
+            var columnChanged = column != _currentColumn;
+            _currentColumn = column;
             SetCurrentValue(CurrentItemProperty, _dataGrid.CurrentItem);
             if (columnChanged)
             {

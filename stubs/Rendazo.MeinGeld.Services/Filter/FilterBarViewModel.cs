@@ -37,8 +37,10 @@ namespace Rendazo.MeinGeld.Services.FilterService.FilterBar
 
         public bool IsActive { get; set; }
 
+        /// <summary>An added item is shown until it switches itself off (IsActive false).</summary>
         public void AddCustomFilterBarItem(IFilterBarItem item)
         {
+            item.IsActive = true;
             Items.Add(item);
             item.PropertyChanged += (sender, e) =>
             {

@@ -32,7 +32,7 @@ namespace Rendazo.MeinGeld.Services.FilterService.FilterBar
             }
         }
 
-        // The bar shows this item as a choice of its Items: nothing binds these three.
+        // The bar shows this item as a choice of its Items, hidden while IsActive is false; nothing binds the other two.
         public bool IsActive { get; set; }
 
         public string DisplayText { get; set; }
