@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Budgetverwaltung.Tests
 {
-    /// <summary>The tick rules of the category tree (job 17): Wohnen with Miete and Strom, and Freizeit.</summary>
+    /// <summary>The tick rules of the category tree (job 17): Wohnen with Miete and Strom, Freizeit, and Garage and Nebenkosten under the inactive Altbau.</summary>
     public class CategoryViewModelTests : IDisposable
     {
         private readonly TestData _data = new TestData();
@@ -26,6 +26,9 @@ namespace Budgetverwaltung.Tests
             _data.Kategorie("Strom", _wohnen);
             _freizeit = _data.Kategorie("Freizeit");
             _alt = _data.Kategorie("Alt", aktiv: false);
+            var altbau = _data.Kategorie("Altbau", aktiv: false);
+            _data.Kategorie("Garage", altbau);
+            _data.Kategorie("Nebenkosten", altbau);
             _data.Db.Save();
             _viewModel = new CategoryViewModel(_data.Db.GetActiveEntities<Kategorie>());
             _viewModel.CategoryChanged += (s, e) => _changed++;
@@ -64,6 +67,13 @@ namespace Budgetverwaltung.Tests
             Tick("Miete", true);
             Assert.Equal(new bool?[] { true, null, null, false }, States());
             Assert.Equal(3, _changed);
+
+            // Subcategories of an inactive category stand at the top level in full: each tick stays true.
+            Tick("Garage", true);
+            Tick("Nebenkosten", true);
+            Assert.True(Item("Garage").IsChecked);
+            Assert.True(Item("Nebenkosten").IsChecked);
+            Assert.True(Item("Nebenkosten").MitUnterkategorie);
         }
 
         [Fact]

@@ -78,7 +78,8 @@ namespace Rendazo.MeinGeld.Services.SharedUI.ViewModel
                     var item = new CategoryItemViewModel
                     {
                         Id = kategorie.KategorieID,
-                        ParentId = kategorie.ParentKategorieID,
+                        // An item lifted to the top level, because its parent is not in the tree, is a top-level item in full.
+                        ParentId = kategorien.Any(p => p.KategorieID == kategorie.ParentKategorieID) ? kategorie.ParentKategorieID : null,
                         Kategorie = kategorie,
                         IsChecked = isChecked,
                         TrieCodeLeftID = ++counter
