@@ -303,15 +303,15 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
                 if (parent.IsChecked != true)
                 {
                     // Unticking a child under an inherited parent turns the implicit selection
-                    // into explicit ticks on the parent and its siblings. The recursive call then
-                    // stops at once, because the parent is now true.
+                    // into explicit ticks on the parent and its siblings. The recursive call goes
+                    // on up the chain and stops at the first ancestor that is already true.
                     parent.IsChecked = true;
                     foreach (CategoryItemViewModel item in GetSiblingsByKategorie(parent))
                     {
                         item.IsChecked = true;
                     }
 
-                    HandleParentUncheck(parent);
+                    HandleParentUncheck(GetParent(parent));
                 }
             }
         }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Budgetverwaltung.Tests
 {
-    /// <summary>The tick rules of the category tree (job 17): Wohnen with Miete and Strom, Freizeit, and Garage and Nebenkosten under the inactive Altbau.</summary>
+    /// <summary>The tick rules of the category tree (job 17): Wohnen with Miete (Umlagen, Heizung) and Strom, Freizeit, and Garage and Nebenkosten under the inactive Altbau.</summary>
     public class CategoryViewModelTests : IDisposable
     {
         private readonly TestData _data = new TestData();
@@ -23,6 +23,7 @@ namespace Budgetverwaltung.Tests
         {
             _wohnen = _data.Kategorie("Wohnen");
             _miete = _data.Kategorie("Miete", _wohnen);
+            _data.Kategorie("Heizung", _data.Kategorie("Umlagen", _miete));
             _data.Kategorie("Strom", _wohnen);
             _freizeit = _data.Kategorie("Freizeit");
             _alt = _data.Kategorie("Alt", aktiv: false);
@@ -67,6 +68,11 @@ namespace Budgetverwaltung.Tests
             Tick("Miete", true);
             Assert.Equal(new bool?[] { true, null, null, false }, States());
             Assert.Equal(3, _changed);
+
+            // Unticking a grandchild ticks every inherited level above it explicitly, up to Wohnen.
+            Tick("Heizung", false);
+            Assert.Equal(new bool?[] { true, true, true, false }, States());
+            Assert.True(Item("Umlagen").IsChecked);
 
             // Subcategories of an inactive category stand at the top level in full: each tick stays true.
             Tick("Garage", true);
