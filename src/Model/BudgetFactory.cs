@@ -48,8 +48,9 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Model
         }
 
         /// <summary>
-        /// Replaces all details and assignments. The old ones are deleted from the model and the
-        /// collections are emptied, then HandleInternal rebuilds them from the dialog.
+        /// Replaces all details and assignments. HandleInternal first builds the new ones from the
+        /// dialog; only when it accepts the input are the old ones deleted from the model and
+        /// removed from the collections, so rejected input leaves the budget as it was.
         /// </summary>
         public bool ModifyBudget(Budget budget, CategoryViewModel categoryViewModel, 
             IntervallViewModel intervallViewModel, SettingsViewModel settingsViewModel)
@@ -59,25 +60,31 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Model
                 return false;
             }
 
-            // ToList takes a snapshot, so the loop does not enumerate the set while its items are
-            // deleted.
-            foreach (BudgetDetail budgetDetail in budget.BudgetDetailSet.ToList())
-            {
-                _model.Details.Delete(budgetDetail);
-            }
-
-            budget.BudgetDetailSet.Clear();
-
-            foreach (BudgetZuordnung budgetZuordnung in budget.BudgetZuordnungSet.ToList())
-            {
-                _model.Zuordnungen.Delete(budgetZuordnung);
-            }
-
-            budget.BudgetZuordnungSet.Clear();
+            // ToList takes a snapshot of the old items, so the loops below neither enumerate the
+            // sets while their items are removed nor touch the new ones.
+            var budgetDetails = budget.BudgetDetailSet.ToList();
+            var budgetZuordnungen = budget.BudgetZuordnungSet.ToList();
 
             // Keeps the current name and description; only categories, intervals and settings are
             // replaced.
-            return HandleInternal(budget, budget.Bezeichnung, budget.Beschreibung, categoryViewModel, intervallViewModel, settingsViewModel);
+            if (!HandleInternal(budget, budget.Bezeichnung, budget.Beschreibung, categoryViewModel, intervallViewModel, settingsViewModel))
+            {
+                return false;
+            }
+
+            foreach (BudgetDetail budgetDetail in budgetDetails)
+            {
+                _model.Details.Delete(budgetDetail);
+                budget.BudgetDetailSet.Remove(budgetDetail);
+            }
+
+            foreach (BudgetZuordnung budgetZuordnung in budgetZuordnungen)
+            {
+                _model.Zuordnungen.Delete(budgetZuordnung);
+                budget.BudgetZuordnungSet.Remove(budgetZuordnung);
+            }
+
+            return true;
         }
 
         private bool HandleInternal(Budget budget, string bezeichnung, string beschreibung, 
