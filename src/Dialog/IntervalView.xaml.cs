@@ -66,6 +66,8 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
                     {
                         vm.CancelCommand.Execute(dialogWindow);
                     }
+
+                    e.Handled = true;
                 }
             }
         }

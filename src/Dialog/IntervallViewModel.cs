@@ -313,11 +313,13 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
                 return true;
             }
             
-            if (DetailViewModels.Count == 1)
+            // The empty IsNew placeholder row is no entry, so it is neither counted nor aligned.
+            var rows = DetailViewModels.Where(d => !d.IsNew).ToList();
+            if (rows.Count == 1)
             {
-                SetStartDate(DetailViewModels.First(), budgetIntervall);
+                SetStartDate(rows.First(), budgetIntervall);
             }
-            else if (DetailViewModels.Count > 1)
+            else if (rows.Count > 1)
             {
                 // With several rows the user must confirm; only a Yes proceeds, and then
                 // all rows are replaced by one fresh initial row.
