@@ -71,26 +71,27 @@ namespace Rendazo.MeinGeld.Services.SharedUI.ViewModel
             var items = new List<CategoryItemViewModel>();
             var counter = 0;
 
-            void Walk(IEnumerable<Kategorie> level)
+            // parentId is the item the walk came from, so an item lifted to the top level, because its parent is
+            // not in the tree, gets none: it is a top-level item in full.
+            void Walk(IEnumerable<Kategorie> level, int? parentId)
             {
                 foreach (var kategorie in sortiert ? level.OrderBy(k => k.Kategoriename) : level)
                 {
                     var item = new CategoryItemViewModel
                     {
                         Id = kategorie.KategorieID,
-                        // An item lifted to the top level, because its parent is not in the tree, is a top-level item in full.
-                        ParentId = kategorien.Any(p => p.KategorieID == kategorie.ParentKategorieID) ? kategorie.ParentKategorieID : null,
+                        ParentId = parentId,
                         Kategorie = kategorie,
                         IsChecked = isChecked,
                         TrieCodeLeftID = ++counter
                     };
                     items.Add(item);
-                    Walk(kategorien.Where(k => k.ParentKategorieID == kategorie.KategorieID));
+                    Walk(kategorien.Where(k => k.ParentKategorieID == kategorie.KategorieID), kategorie.KategorieID);
                     item.TrieCodeRightID = ++counter;
                 }
             }
 
-            Walk(kategorien.Where(k => k.ParentKategorieID == null || kategorien.All(p => p.KategorieID != k.ParentKategorieID)));
+            Walk(kategorien.Where(k => k.ParentKategorieID == null || kategorien.All(p => p.KategorieID != k.ParentKategorieID)), null);
             return items;
         }
     }
