@@ -40,7 +40,7 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
                 grid.CurrentColumn.Header.ToString() == "Betrag" &&
                 grid.IsValidRowHandle(grid.View.FocusedRowHandle + 1) == false)
             {
-                var mainWindow = this.GetParent<WindowExt>() as WindowExt;
+                var mainWindow = this.GetParent<WindowExt>();
                 if (mainWindow != null)
                 {
                     mainWindow.Focus();
@@ -50,7 +50,7 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
 
         private void CloseDialog(KeyEventArgs e)
         {
-            var dialogWindow = this.GetParent<WindowExt>() as WindowExt;
+            var dialogWindow = this.GetParent<WindowExt>();
             if (dialogWindow != null)
             {
                 // The key is handled only when the window's DataContext is a

@@ -100,7 +100,7 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
             }
             else
             {
-                StoreAction(new StoreActionInfo(new Action(ReloadData)), true);
+                StoreAction(new StoreActionInfo(ReloadData), true);
             }
         }
 
