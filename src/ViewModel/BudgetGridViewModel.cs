@@ -254,9 +254,7 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
 
             var columns = CreateColumns();
 
-            var list = CreateRows(columns);
-
-            ItemsSource = list;
+            ItemsSource = CreateRows(columns);
             // The resize handler sits only on column 1. It is removed from the old column 1 so
             // that the replaced columns do not keep calling back into this view model.
             if (ColumnCollection != null && ColumnCollection.Count > 1)
@@ -276,19 +274,13 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.ViewModel
 
       private List<BudgetColumn> CreateColumns()
       {
-         var periodType = PeriodTypeMapper.MapIntervallToPeriodType(AnzeigeIntervall);
+         var periodType = AnzeigeIntervall.MapIntervallToPeriodType();
 
-         var dateFirstBuchung = Model.DateFirstBuchung;
-         var calcVon = AktuellerZeitraum.CalcVon;
          // The visible range is limited to the period between the first and the last transaction.
          // When the range has no start or end of its own, the transaction dates are used instead.
-         var vonDate = DateUtils.GetMaxDate(dateFirstBuchung, calcVon ?? Model.DateFirstBuchung);
+         var vonDate = DateUtils.GetMaxDate(Model.DateFirstBuchung, AktuellerZeitraum.CalcVon ?? Model.DateFirstBuchung);
 
-         var dateLastBuchung = Model.DateLastBuchung;
-
-         var calcBis = AktuellerZeitraum.CalcBis;
-
-         var bisDate = DateUtils.GetMinDate(dateLastBuchung, calcBis ?? Model.DateLastBuchung);
+         var bisDate = DateUtils.GetMinDate(Model.DateLastBuchung, AktuellerZeitraum.CalcBis ?? Model.DateLastBuchung);
 
          // The range is widened to whole periods. For example, with a monthly view, a range that
          // starts mid-month begins its first column on the 1st of that month.
