@@ -158,19 +158,19 @@ namespace Rendazo.MeinGeld.Modules.Budgetverwaltung.Dialog
 
             string bezeichnung = string.Empty;
             // Lazy query that is evaluated again by each Count, First and Any call below.
-            var enumerable = CategoryViewModel.Categories.Where(k => k.IsChecked == true);
-            if (enumerable.Count() == 1)
+            var checkedCategories = CategoryViewModel.Categories.Where(k => k.IsChecked == true);
+            if (checkedCategories.Count() == 1)
             {
-                bezeichnung = GetBezeichnungFromCategory(enumerable.First().Kategorie.Kategoriename);
+                bezeichnung = GetBezeichnungFromCategory(checkedCategories.First().Kategorie.Kategoriename);
             }
-            else if (enumerable.Count() > 1)
+            else if (checkedCategories.Count() > 1)
             {
                 // With several checked categories only the first one is named, for example "Miete
                 // und weitere".
-                string s = enumerable.First().Kategorie.Kategoriename + " und weitere";
+                string s = checkedCategories.First().Kategorie.Kategoriename + " und weitere";
                 bezeichnung = GetBezeichnungFromCategory(s);
             }
-            else if (!enumerable.Any())
+            else if (!checkedCategories.Any())
             {
                 bezeichnung = GetBezeichnungFromCategory("Neues Budget");
             }
